@@ -85,8 +85,8 @@ public class Cart_CheckOut : System.Web.UI.Page
         bool First = true;
 
 
-        // "first" is true only on the first bind after a non-postback load; it makes the page
-        // label read "Page 1".
+        // "first" is true only on the first bind after a non-postback load; it sends both lists
+        // back to their first page.
         First = Convert.ToBoolean(Session["first"]);
         Query qry = new Query(StockItem.Schema);
         Query qry2 = new Query(Service.Schema);
@@ -137,12 +137,12 @@ public class Cart_CheckOut : System.Web.UI.Page
             if (Prod.Count != 0)
             {
                 Prod.PageSize = 6;
-                if (Session["currentPage"] == null)
+                if (Session["currentPage"] == null || First)
                 {
                     Session["currentPage"] = 0;
                 }
-                // The stored index is used as it stands. The prev/next buttons are disabled at
-                // either end, which keeps it within range while the cart does not shrink.
+                // Between fresh loads the prev/next buttons, disabled at either end, keep the
+                // stored index within range.
                 Prod.CurrentPageIndex = (int)Session["currentPage"];
                 rptProducts.DataSource = Prod;
                 rptProducts.DataBind();
@@ -150,12 +150,6 @@ public class Cart_CheckOut : System.Web.UI.Page
                 lbNext.Enabled = !Prod.IsLastPage;
                 lbPrev.Enabled = !Prod.IsFirstPage;
 
-                // This is reset only after binding and after the buttons were set, so it changes
-                // the page label but not the rows shown.
-                if (First)
-                {
-                    Prod.CurrentPageIndex = 0;
-                }
                 int CurrentPageNumber = Prod.CurrentPageIndex + 1;
 
                 lblPage.Text = "Page " + CurrentPageNumber + " of " + Prod.PageCount;
@@ -177,7 +171,7 @@ public class Cart_CheckOut : System.Web.UI.Page
             if (Serv.Count != 0)
             {
                 Serv.PageSize = 6;
-                if (Session["currentPage2"] == null)
+                if (Session["currentPage2"] == null || First)
                 {
                     Session["currentPage2"] = 0;
                 }
@@ -187,11 +181,6 @@ public class Cart_CheckOut : System.Web.UI.Page
 
                 lbNext2.Enabled = !Serv.IsLastPage;
                 lbPrev2.Enabled = !Serv.IsFirstPage;
-
-                if (First)
-                {
-                    Serv.CurrentPageIndex = 0;
-                }
 
                 int CurrentPageNumber = Serv.CurrentPageIndex + 1;
 
