@@ -350,6 +350,14 @@ public class Cart_CheckOut : System.Web.UI.Page
                 }
             }
 
+            // An entry already gone from the cart, e.g. removed through an older copy of this
+            // page, changes nothing.
+            if (qtyC == "")
+            {
+                Response.Redirect("~/_Cart/CheckOut.aspx");
+                return;
+            }
+
             decimal qty = Convert.ToDecimal(qtyC);
 
             decimal total = price * qty;
@@ -401,6 +409,12 @@ public class Cart_CheckOut : System.Web.UI.Page
                 {
                     qtyC = strIdQty[2];
                 }
+            }
+
+            if (qtyC == "")
+            {
+                Response.Redirect("~/_Cart/CheckOut.aspx");
+                return;
             }
 
             StockItem stockItem = new StockItem(itemidNo);
@@ -506,6 +520,12 @@ public class Cart_CheckOut : System.Web.UI.Page
                 }
             }
 
+            if (qtyC == "")
+            {
+                Response.Redirect("~/_Cart/CheckOut.aspx");
+                return;
+            }
+
             decimal qty = Convert.ToDecimal(qtyC);
 
             decimal total = price * qty;
@@ -549,6 +569,12 @@ public class Cart_CheckOut : System.Web.UI.Page
                 {
                     qtyC = strIdQty[2];
                 }
+            }
+
+            if (qtyC == "")
+            {
+                Response.Redirect("~/_Cart/CheckOut.aspx?ID=S");
+                return;
             }
 
             Service service = new Service(serviceidNo);

@@ -103,6 +103,10 @@ public class CartTests
         shop.Add(Product, Item(company, "Gadget", 5m), "1");
         shop.Add(ServicePage, Service(company, "Repair", 10m), "3");
         shop.Get(Cart);
+        string older = shop.Page;
+        shop.RowButton("rptProducts", 0, "btnDelete");
+        // Removing the row again from the older copy of the page changes nothing.
+        shop.Page = older;
         shop.RowButton("rptProducts", 0, "btnDelete");
         shop.Get(Cart);
         Assert.DoesNotContain("Widget", shop.Page);
@@ -110,7 +114,11 @@ public class CartTests
         Assert.Equal("R 35.00", shop.Total);
 
         shop.Get(Cart + "?ID=S");
+        older = shop.Page;
         shop.RowButton("rptServices", 0, "btnDelete");
+        // Nor does a quantity given to the removed row there.
+        shop.Page = older;
+        shop.RowButton("rptServices", 0, "btnQty", "txtQuantity", "5");
         shop.Get(Cart + "?ID=S");
         Assert.Contains("No records returned", shop.Page);
         Assert.Equal("R 5.00", shop.Total);

@@ -21,8 +21,8 @@ public sealed class Shop
     };
     private string path;
 
-    /// <summary>The last page's HTML, and where its redirect leads.</summary>
-    public string Page { get; private set; }
+    /// <summary>The last page's HTML (set it to post an older copy of a page), and where its redirect leads.</summary>
+    public string Page { get; set; }
     public string Location { get; private set; }
 
     public string Total => Regex.Match(Page, "lblTotal\">([^<]*)<").Groups[1].Value;
