@@ -150,6 +150,9 @@ public class _Cart_CheckPage : System.Web.UI.Page, System.Web.SessionState.IRequ
                     // before use, so no price from an earlier line is shown.
                     string price = "";
 
+                    // Stays true only while every company's email has been sent.
+                    bool allSent = true;
+
                     // Each supplier company gets its own client record, quote and email, in that
                     // order. An exception partway through leaves the quotes and emails already
                     // done for earlier companies in place.
@@ -532,11 +535,11 @@ public class _Cart_CheckPage : System.Web.UI.Page, System.Web.SessionState.IRequ
 
                         #region Display If Success or Fail
 
-                        // Each company overwrites lblResult, so the page shows only the result for
-                        // the last company, and an earlier failure is hidden by a later success.
+                        // Once an email has failed, a later company's success keeps the error shown.
+                        allSent = allSent && success;
                         lblBusy.Visible = false;
                         // check whether the email sending was successful, and inform user
-                        if (success)
+                        if (allSent)
                         {
                             lblResult.Text = "Your email has been successfully sent.";
 
@@ -556,6 +559,14 @@ public class _Cart_CheckPage : System.Web.UI.Page, System.Web.SessionState.IRequ
                         }
 
                         #endregion
+                    }
+
+                    // Once every email is sent the cart and its total are emptied, so a refresh or
+                    // a later visit does not send the enquiry again.
+                    if (allSent)
+                    {
+                        Session.Remove("ShoppingCart");
+                        Session.Remove("total");
                     }
 
                     #endregion

@@ -47,8 +47,14 @@ public class EnquiryTests
     {
         int one = Company();
         shop.SignIn(member, "pw");
-        shop.Add(Product, Item(one, "Widget", 1m), "1");
+        int widget = Item(one, "Widget", 1m);
+        shop.Add(Product, widget, "1");
         shop.Get(CheckPage);
+        // The sent cart is emptied, so a second visit sends nothing.
+        shop.Get(CheckPage);
+        Assert.Contains("Your cart is empty", shop.Page);
+        Assert.Equal("R 0", shop.Total);
+        shop.Add(Product, widget, "1");
         shop.Get(CheckPage);
         Assert.Equal(new[] { new object[] { one + "-1" }, new object[] { one + "-2" } },
             Select("SELECT Identifier FROM Sale WHERE LegalEntityId = @p0 ORDER BY SaleId", one));
@@ -83,5 +89,7 @@ public class EnquiryTests
             Directory.Move(mail + ".aside", mail);
         }
         Assert.Contains("An error has occured while trying to send your email.", shop.Page);
+        shop.Get(Cart);
+        Assert.Contains("Widget", shop.Page);
     }
 }
