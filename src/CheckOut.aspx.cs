@@ -11,8 +11,6 @@ using System.Web.UI.HtmlControls;
 
 using System.Web.Hosting;
 
-using System.Web.Security;
-
 using System.Web.Mail;
 using System.Xml.Xsl;
 using System.IO;
@@ -82,17 +80,13 @@ public class Cart_CheckOut : System.Web.UI.Page
             Services.CssClass = "selectedtab";
         }
 
-        bool First = true;
-
-
         // "first" is true only on the first bind after a non-postback load; it sends both lists
         // back to their first page.
-        First = Convert.ToBoolean(Session["first"]);
+        bool First = Convert.ToBoolean(Session["first"]);
         Query qry = new Query(StockItem.Schema);
         Query qry2 = new Query(Service.Schema);
         
-        System.Collections.ArrayList alShoppingCart = new System.Collections.ArrayList();
-        alShoppingCart = (System.Collections.ArrayList)Session["ShoppingCart"];
+        System.Collections.ArrayList alShoppingCart = (System.Collections.ArrayList)Session["ShoppingCart"];
         if (alShoppingCart != null)
         {
             System.Collections.ArrayList alitemArr = new System.Collections.ArrayList();
@@ -240,13 +234,6 @@ public class Cart_CheckOut : System.Web.UI.Page
 
         if (!Page.IsPostBack)
         {
-            
-            if (Session["first"] == null)
-            {
-                Session["first"] = false;
-            }
-            // Every fresh load sets "first" to true, so it ends true whether or not it was null
-            // before.
             Session["first"] = true;
             BindList();
 
@@ -779,7 +766,7 @@ public class Cart_CheckOut : System.Web.UI.Page
 
         //Lets get the Item and litral to the Values
         litServiceId.Text = service.ServiceId.ToString();
-        litName.Text = service.Name.ToString();
+        litName.Text = service.Name;
 
 
         decimal price;
