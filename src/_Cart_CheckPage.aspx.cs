@@ -43,9 +43,9 @@ public class _Cart_CheckPage : System.Web.UI.Page, System.Web.SessionState.IRequ
             if (User.Identity.IsAuthenticated)
             {
 
-                ArrayList a = (ArrayList)Session["ShoppingCart"];
+                ArrayList shoppingCart = (ArrayList)Session["ShoppingCart"];
 
-                if (a != null)
+                if (shoppingCart != null)
                 {
 
                     #region Variable Declaration
@@ -62,7 +62,7 @@ public class _Cart_CheckPage : System.Web.UI.Page, System.Web.SessionState.IRequ
                     var owner = Membership.GetUser();
 
                     //get email and username
-                    var username = owner.Email;
+                    var userEmail = owner.Email;
                     var name = User.Identity.Name;
 
                     var phone = Profile.Phone;
@@ -79,7 +79,7 @@ public class _Cart_CheckPage : System.Web.UI.Page, System.Web.SessionState.IRequ
 
                     #region Seperating ItemIds and ServiceIds
 
-                    foreach (string i in a)
+                    foreach (string i in shoppingCart)
                     {
                         string[] s2 = i.Split('|');
 
@@ -103,14 +103,14 @@ public class _Cart_CheckPage : System.Web.UI.Page, System.Web.SessionState.IRequ
                     #region Query Stock Items then Services
 
                     // Only supplier companies that own at least one stock item or service in the
-                    // cart appear in the query on line 137, so each company in the loop below has
+                    // cart appear in the company query below, so each company in the loop below has
                     // something in the cart.
                     q1.IN("ItemId", itemInCart);
 
                     StockItemController sc1 = new StockItemController();
-                    StockItemCollection sci1 = sc1.FetchByQuery(q1);
+                    StockItemCollection stockItems = sc1.FetchByQuery(q1);
 
-                    foreach (StockItem item in sci1)
+                    foreach (StockItem item in stockItems)
                     {
                         legalInCart.Add(item.LegalEntityId);
                     }
@@ -123,9 +123,9 @@ public class _Cart_CheckPage : System.Web.UI.Page, System.Web.SessionState.IRequ
                     q2.IN("ServiceId", serviceInCart);
 
                     ServiceController sc2 = new ServiceController();
-                    ServiceCollection sc3 = sc2.FetchByQuery(q2);
+                    ServiceCollection services = sc2.FetchByQuery(q2);
 
-                    foreach (Service sev in sc3)
+                    foreach (Service sev in services)
                     {
                         legalInCart.Add(sev.LegalEntityId);
                     }
@@ -140,7 +140,7 @@ public class _Cart_CheckPage : System.Web.UI.Page, System.Web.SessionState.IRequ
                     q3.IN("LegalEntityId", legalInCart);
 
                     LegalEntityController c2 = new LegalEntityController();
-                    LegalEntityCollection c3 = c2.FetchByQuery(q3);
+                    LegalEntityCollection companies = c2.FetchByQuery(q3);
 
                     #endregion
 
@@ -156,7 +156,7 @@ public class _Cart_CheckPage : System.Web.UI.Page, System.Web.SessionState.IRequ
                     // Each supplier company gets its own client record, quote and email, in that
                     // order. An exception partway through leaves the quotes and emails already
                     // done for earlier companies in place.
-                    foreach (LegalEntity le in c3)
+                    foreach (LegalEntity le in companies)
                     {
                         #region Initialize C variables
 
@@ -166,13 +166,13 @@ public class _Cart_CheckPage : System.Web.UI.Page, System.Web.SessionState.IRequ
 
                         string contact;
 
-                        string myid = "";
+                        string itemLines = "";
                         string items = "";
 
                         string dItems = "";
 
                         ArrayList itemId = new ArrayList();
-                        ArrayList secondId = new ArrayList();
+                        ArrayList serviceId = new ArrayList();
 
                         contact = le.ContactEmail;
 
@@ -185,7 +185,7 @@ public class _Cart_CheckPage : System.Web.UI.Page, System.Web.SessionState.IRequ
                         // The shopper is matched by company and by membership email, so one
                         // shopper becomes a separate client for each supplier company.
                         q4.AddWhere("LegalEntityId", le.LegalEntityId);
-                        q4.AND("Email", username);
+                        q4.AND("Email", userEmail);
 
                         
                
@@ -199,13 +199,11 @@ public class _Cart_CheckPage : System.Web.UI.Page, System.Web.SessionState.IRequ
                         if (clients.Count <= 0)
                         {
                             individual.Firstname = User.Identity.Name;
-                            individual.Email = username;
+                            individual.Email = userEmail;
                             individual.ContactNumber = phone;
                             individual.CreatedBy = currentStaff.Username;
                             individual.LegalEntityId = le.LegalEntityId;
-                            // The identifier is built from the company id, so it is read through a
-                            // string and parsed back to an int.
-                            individual.Identifier = Identifier.GetIndividualIdentifier(int.Parse(le.LegalEntityId.ToString()));
+                            individual.Identifier = Identifier.GetIndividualIdentifier(le.LegalEntityId);
                             individual.Save();
                         }
                         else
@@ -216,7 +214,7 @@ public class _Cart_CheckPage : System.Web.UI.Page, System.Web.SessionState.IRequ
 
                         #region Check My Cart Items
 
-                        foreach (StockItem st in sci1)
+                        foreach (StockItem st in stockItems)
                         {
                             if (st.LegalEntityId == le.LegalEntityId)
                             {
@@ -224,8 +222,9 @@ public class _Cart_CheckPage : System.Web.UI.Page, System.Web.SessionState.IRequ
 
                                 // A special price is used only when it is positive and today falls
                                 // between its start and end dates. Otherwise the normal selling
-                                // price is used. The same rule appears in lines 295, 327 and 387
-                                // and should be kept the same in all four.
+                                // price is used. The same rule appears in the saved item line and in
+                                // the email and saved lines of services, and should be kept the
+                                // same in all four.
                                 if (st.SpecialPrice > 0 && st.SpecialPrice != null)
                                 {
                                     if (st.SpecialStart <= DateTime.Today && st.SpecialEnd >= DateTime.Today)
@@ -245,7 +244,7 @@ public class _Cart_CheckPage : System.Web.UI.Page, System.Web.SessionState.IRequ
 
                                 string qty = "";
 
-                                // This reads the same session cart as a; if the item appears more
+                                // This reads the same session cart as shoppingCart; if the item appears more
                                 // than once, the quantity of the last entry is used.
                                 ArrayList cart = (ArrayList)Session["ShoppingCart"];
   
@@ -262,8 +261,8 @@ public class _Cart_CheckPage : System.Web.UI.Page, System.Web.SessionState.IRequ
                                     }
                                 }
 
-                                // A missing quantity defaults to 1 in the email. The saved line on
-                                // line 290 parses the quantity with no default, so an empty or
+                                // A missing quantity defaults to 1 in the email. The saved SaleItem
+                                // below parses the quantity with no default, so an empty or
                                 // non-numeric quantity throws there.
                                 if (qty == null)
                                 {
@@ -276,7 +275,7 @@ public class _Cart_CheckPage : System.Web.UI.Page, System.Web.SessionState.IRequ
 
                                 // Example line: "12 - Widget - R 150.00 - Qty : 2<br />". The "<br
                                 // />" also makes SendEmail treat the body as HTML.
-                                myid = myid + st.ItemId + " - " + st.Name + " - " + price + " - Qty : " + qty + "<br />";
+                                itemLines = itemLines + st.ItemId + " - " + st.Name + " - " + price + " - Qty : " + qty + "<br />";
                             }
                         }
 
@@ -300,7 +299,7 @@ public class _Cart_CheckPage : System.Web.UI.Page, System.Web.SessionState.IRequ
                         se.Reserved = "";
                         se.CreatedBy = currentStaff.Username;
                         se.ModifiedBy = currentStaff.Username;
-                        se.Identifier = Identifier.GetSaleIdentifier(int.Parse(le.LegalEntityId.ToString()));
+                        se.Identifier = Identifier.GetSaleIdentifier(le.LegalEntityId);
                         // Save must come first because it assigns SaleId, which every SaleItem and
                         // SaleService below refers to.
                         se.Save();
@@ -313,7 +312,7 @@ public class _Cart_CheckPage : System.Web.UI.Page, System.Web.SessionState.IRequ
                         {
                             // A duplicate cart entry for the same item makes one SaleItem per
                             // entry, while the email lists the item only once.
-                            foreach (string myCartItem in a)
+                            foreach (string myCartItem in shoppingCart)
                             {
                                 string[] s2 = myCartItem.Split('|');
                                 if (s2[1] == "I" && s2[0] == s.ToString())
@@ -324,7 +323,7 @@ public class _Cart_CheckPage : System.Web.UI.Page, System.Web.SessionState.IRequ
                                     sie.Quantity = int.Parse(s2[2]);
 
                                     // The stock item is loaded again by id here, so the saved
-                                    // price is checked at save time and not taken from sci1.
+                                    // price is checked at save time and not taken from stockItems.
                                     StockItem st = new StockItem(s);
                                     // Only stock items record a cost. Service lines record only a
                                     // price.
@@ -356,11 +355,11 @@ public class _Cart_CheckPage : System.Web.UI.Page, System.Web.SessionState.IRequ
 
                         #region Check My Cart Services
 
-                        foreach (Service sev2 in sc3)
+                        foreach (Service sev2 in services)
                         {
                             if (sev2.LegalEntityId == le.LegalEntityId)
                             {
-                                secondId.Add(sev2.ServiceId);
+                                serviceId.Add(sev2.ServiceId);
 
                                 if (sev2.SpecialPrice > 0 && sev2.SpecialPrice != null)
                                 {
@@ -410,9 +409,9 @@ public class _Cart_CheckPage : System.Web.UI.Page, System.Web.SessionState.IRequ
 
 
 
-                        foreach (int s in secondId)
+                        foreach (int s in serviceId)
                         {
-                            foreach (string myCartItem in a)
+                            foreach (string myCartItem in shoppingCart)
                             {
                                 string[] s2 = myCartItem.Split('|');
                                 if (s2[1] == "S" && s2[0] == s.ToString())
@@ -421,7 +420,7 @@ public class _Cart_CheckPage : System.Web.UI.Page, System.Web.SessionState.IRequ
                                     sie.SaleId = se.SaleId;
                                     sie.ServiceId = s;
                                     sie.Quantity = int.Parse(s2[2]);
-                                    // The service is loaded again by id, as on line 292.
+                                    // The service is loaded again by id, as the stock item is.
                                     Service sev2 = new Service(s);
                                     if (sev2.SpecialPrice > 0 && sev2.SpecialPrice != null)
                                     {
@@ -449,11 +448,11 @@ public class _Cart_CheckPage : System.Web.UI.Page, System.Web.SessionState.IRequ
 
                         #region Set up eStore Message
 
-                        if (myid != "")
+                        if (itemLines != "")
                         {
                             // items is built only from this company's lists. If both lists are
                             // empty it stays empty, and the email goes out with no message body.
-                            items = "Items the Customer has enquired about: <br />" + myid;
+                            items = "Items the Customer has enquired about: <br />" + itemLines;
                         }
 
                         if (dItems != "")
@@ -529,7 +528,7 @@ public class _Cart_CheckPage : System.Web.UI.Page, System.Web.SessionState.IRequ
 
                         // The shopper's membership email is used as the From address, so the
                         // supplier can reply straight to the shopper.
-                        bool success = SendEmail(email.ToString(), contact, username, name);
+                        bool success = SendEmail(email.ToString(), contact, userEmail, name);
 
                         # endregion
 
@@ -626,7 +625,7 @@ public class _Cart_CheckPage : System.Web.UI.Page, System.Web.SessionState.IRequ
         string password = "<smtp-password>";
 
         // These credentials are used only by the last, Gmail, attempt.
-        NetworkCredential wNetNetwCredential = new NetworkCredential(username, password);
+        NetworkCredential credential = new NetworkCredential(username, password);
 
         //initalize value that will deicate if it the email is in html or text
         bool status = false;
@@ -719,7 +718,7 @@ public class _Cart_CheckPage : System.Web.UI.Page, System.Web.SessionState.IRequ
                         smtpClient.DeliveryMethod = SmtpDeliveryMethod.Network;
                         smtpClient.UseDefaultCredentials = false;
                         smtpClient.Timeout = 10000;
-                        smtpClient.Credentials = wNetNetwCredential;
+                        smtpClient.Credentials = credential;
                         smtpClient.Send(message);
                         return true;
                     }
