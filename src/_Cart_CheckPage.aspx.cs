@@ -244,8 +244,8 @@ public class _Cart_CheckPage : System.Web.UI.Page, System.Web.SessionState.IRequ
 
                                 string qty = "";
 
-                                // This reads the same session cart as shoppingCart; if the item appears more
-                                // than once, the quantity of the last entry is used.
+                                // This reads the same session cart as shoppingCart; if the item appears
+                                // more than once, the quantity of the last entry is used.
                                 ArrayList cart = (ArrayList)Session["ShoppingCart"];
   
                                 foreach (string cId in cart)
